@@ -33,11 +33,12 @@ namespace Logger_.NET_
             // A string or an exception is written as its text, any other object as JSON; line breaks
             // are folded so that each call stays one line.
             var text = (message is string || message is Exception ? message.ToString() : JsonSerializer.Serialize(message)).ReplaceLineEndings(" ");
-            var line = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " [" + level + "] " + title + ": " + text + Environment.NewLine;
+            var now = DateTime.Now;
+            var line = now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " [" + level + "] " + title + ": " + text + Environment.NewLine;
             lock (fileLock)
             {
                 Directory.CreateDirectory(LogPath);
-                File.AppendAllText(Path.Combine(LogPath, DateTime.Now.ToString("yyyyMMdd") + ".log"), line);
+                File.AppendAllText(Path.Combine(LogPath, now.ToString("yyyyMMdd") + ".log"), line);
             }
         }
     }
