@@ -61,36 +61,33 @@ namespace Rendano
                     // returned as Data with status 200.
                     var response = JsonConvert.DeserializeObject<RendanoProductsResponse>(content);
                     log.Info(ToString(), endText);
-                    var rendano = new RendanoBaseResponse()
+                    return new RendanoBaseResponse()
                     {
                         StatusCode = 200,
                         Data = response
                     };
-                    return rendano;
                 }
                 else
                 {
                     log.Error("API Error", "Recieved status code: " + res.StatusCode);
                     log.Info("Response", content);
                     log.Info(ToString(), endText);
-                    var rendano = new RendanoBaseResponse()
+                    return new RendanoBaseResponse()
                     {
                         StatusCode = 422,
                         Data = new { message = "Get products failed" }
                     };
-                    return rendano;
                 }
             }
             catch (Exception e)
             {
                 log.Error("Exception", e);
                 log.Info(ToString(), endText);
-                var rendano = new RendanoBaseResponse()
+                return new RendanoBaseResponse()
                 {
                     StatusCode = 500,
                     Data = new { message = e.Message }
                 };
-                return rendano;
             }
 
         }
@@ -130,35 +127,32 @@ namespace Rendano
                     var response = JsonConvert.DeserializeObject<RendanoPlaceOrderResponse>(content);
                    
                     log.Info(ToString(), endText);
-                    var rendano = new RendanoBaseResponse()
+                    return new RendanoBaseResponse()
                     {
                         StatusCode = 200,
                         Data = response
                     };
-                    return rendano;
                 }
                 else
                 {
                     log.Error("API Error", "Recieved status code: " + res.StatusCode);
                     log.Info(ToString(), endText);
-                    var rendano = new RendanoBaseResponse()
+                    return new RendanoBaseResponse()
                     {
                         StatusCode = 422,
                         Data = new { message = "Place order failed" }
                     };
-                    return rendano;
                 }
             }
             catch (Exception e)
             {
                 log.Error("Exception", e);
                 log.Info(ToString(), endText);
-                var rendano = new RendanoBaseResponse()
+                return new RendanoBaseResponse()
                 {
                     StatusCode = 500,
                     Data = new { message = e.Message }
                 };
-                return rendano;
             }
         }
         /// <summary>
@@ -195,35 +189,32 @@ namespace Rendano
                 {
                     var response = JsonConvert.DeserializeObject<RendanoConfirmOrderResponse>(content);
                     log.Info(ToString(), endText);
-                    var rendano = new RendanoBaseResponse()
+                    return new RendanoBaseResponse()
                     {
                         StatusCode = 200,
                         Data = response
                     };
-                    return rendano;
                 }
                 else
                 {
                     log.Error("API Error", "Recieved status code: " + res.StatusCode);
                     log.Info(ToString(), endText);
-                    var rendano = new RendanoBaseResponse()
+                    return new RendanoBaseResponse()
                     {
                         StatusCode = 422,
                         Data = new { message = "Confirm order failed" }
                     };
-                    return rendano;
                 }
             }
             catch (Exception e)
             {
                 log.Error("Exception", e);
                 log.Info(ToString(), endText);
-                var rendano = new RendanoBaseResponse()
+                return new RendanoBaseResponse()
                 {
                     StatusCode = 500,
                     Data = new { message = e.Message }
                 };
-                return rendano;
             }
         }
     }
